@@ -28,8 +28,8 @@ namespace SchemaMaker
 
         internal static string GetAppPath()
         {
-            return System.IO.Path.GetDirectoryName(
-                System.Reflection.Assembly.GetExecutingAssembly().CodeBase);                
+            return System.IO.Path.GetDirectoryName(new Uri(
+                System.Reflection.Assembly.GetExecutingAssembly().CodeBase).LocalPath);
         }
 
         public static List<string> tempfiles = new List<string>();

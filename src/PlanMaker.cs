@@ -316,9 +316,8 @@ namespace SchemaMaker
                     pcntp.InsertVertex(-1, x0, y0+1, 0);
                     tppntr.PaintContour(image.Surface, tcntr, "Text=" + l.KadNum);
                 }
-                // Returns 1 rather than the incoming counter, so numbering restarts after a tiny
-                // object.
-                return 1;
+                // Returns the incoming counter, so numbering goes on after a tiny object.
+                return i;
             }
             for (var k = 0; k < mop.Shapes.Count; k++)
             {
