@@ -111,11 +111,12 @@ namespace tplan
         }
 
         /// <summary>
-        /// Opens the file with the desktop's default program.
+        /// Opens the file with the desktop's default program, through xdg-open as Mono has no
+        /// shell to hand it to.
         /// </summary>
         public void Open()
         {
-            Process.Start(fileName);
+            Process.Start("xdg-open", "\"" + fileName + "\"");
         }
     }
 }
