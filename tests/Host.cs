@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Ingeo;
@@ -35,11 +38,24 @@ namespace SchemaMaker.Tests
 
         public Host()
         {
-            Registry.CurrentUser.DeleteSubKeyTree(@"Software\IngeoStandIn", false);
-            Registry.CurrentUser.DeleteSubKeyTree(@"Software\Velrevan", false);
+            Clear(Registry.CurrentUser.CreateSubKey(@"Software\IngeoStandIn"));
+            Clear(Registry.CurrentUser.CreateSubKey(@"Software\Velrevan"));
+            Clear(Registry.CurrentUser.CreateSubKey(@"Software\Velrevan\Shemamaker2\"));
             Directory.CreateDirectory(dir);
             timer.Tick += Answer;
             timer.Start();
+        }
+
+        /// <summary>
+        /// Mono keeps the keys it has opened, and a deleted key comes back with its values, so
+        /// the values are deleted instead.
+        /// </summary>
+        static void Clear(RegistryKey key)
+        {
+            foreach (string name in key.GetValueNames())
+                key.DeleteValue(name);
+            foreach (string sub in key.GetSubKeyNames())
+                Clear(key.OpenSubKey(sub, true));
         }
 
         /// <summary>
@@ -52,9 +68,9 @@ namespace SchemaMaker.Tests
                 + "\nattr;Категория;Земли населённых пунктов\nattr;ДокНомер;125\nattr;ДокДата;14.12.2026\npart;" + part + "\n";
         }
 
-        internal static string Square(string id, string kn, int x, int y, int size)
+        internal static string Square(string id, string kn, int x, int y, int size, string address = null)
         {
-            return Parcel(id, kn, "ул. Ленина, " + id, x, y, x + size, y, x + size, y + size, x, y + size);
+            return Parcel(id, kn, address ?? "ул. Ленина, " + id, x, y, x + size, y, x + size, y + size, x, y + size);
         }
 
         /// <summary>
@@ -63,18 +79,45 @@ namespace SchemaMaker.Tests
         /// </summary>
         internal MainClass Start(string parcels, params string[] settings)
         {
-            string map = Path.Combine(dir, "map.txt");
-            File.WriteAllText(map, Layers + parcels + "select;" + string.Join(";",
+            File.WriteAllText(Path.Combine(dir, "map.txt"), Layers + parcels + "select;" + string.Join(";",
                 Regex.Matches(parcels, "object;(\\w+);").Cast<Match>().Select(m => m.Groups[1].Value)) + "\n");
-            app = new StandInIngeo(map);
+            app = new StandInIngeo(Path.Combine(dir, "map.txt"));
             foreach (Match m in Settings.Concat(settings).Select(s => Regex.Match(s, "^(\\w*):(\\w+)=(.*)$")))
                 app.UserProfile.Put(TIngeoUserProfileScope.iuUserRegistry, m.Groups[1].Value, "AZ_SM_" + m.Groups[2].Value, m.Groups[3].Value);
+            return Restart();
+        }
+
+        /// <summary>
+        /// Runs the add-in again on the same map, with the settings as they were left.
+        /// </summary>
+        internal MainClass Restart()
+        {
+            app = new StandInIngeo(Path.Combine(dir, "map.txt"));
             Form window = new Form();
             window.Show();
             app.HostWindow = window;
             MainClass main = new MainClass();
             main.Run(app);
             return main;
+        }
+
+        internal static MainForm Window => Application.OpenForms.OfType<MainForm>().Last();
+
+        internal static void Click(string button)
+        {
+            Controls(Window).OfType<Button>().First(b => b.Text == button).PerformClick();
+        }
+
+        /// <summary>
+        /// The bitmap's pixels as ARGB values.
+        /// </summary>
+        internal static int[] Pixels(Bitmap bmp)
+        {
+            BitmapData data = bmp.LockBits(new Rectangle(0, 0, bmp.Width, bmp.Height), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            int[] pixels = new int[bmp.Width * bmp.Height];
+            Marshal.Copy(data.Scan0, pixels, 0, pixels.Length);
+            bmp.UnlockBits(data);
+            return pixels;
         }
 
         /// <summary>
@@ -86,8 +129,6 @@ namespace SchemaMaker.Tests
             files.Enqueue(path);
             return path;
         }
-
-        internal static MainForm Window => Application.OpenForms.OfType<MainForm>().Last();
 
         /// <summary>
         /// Notes the text of a message box or of the validation window and closes it; types the

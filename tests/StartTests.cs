@@ -11,7 +11,7 @@ namespace SchemaMaker.Tests
 
         internal static int DarkPixels(Bitmap bmp)
         {
-            return Enumerable.Range(0, bmp.Width * bmp.Height).Count(n => bmp.GetPixel(n % bmp.Width, n / bmp.Width).GetBrightness() < 0.5);
+            return Pixels(bmp).Count(p => Color.FromArgb(p).GetBrightness() < 0.5);
         }
 
         [Fact]
@@ -32,6 +32,60 @@ namespace SchemaMaker.Tests
             Assert.True(DarkPixels(store.planimage2) > DarkPixels(store.planimage1));
             Assert.True(Window.Visible);
             Assert.Contains("демо", Window.Text);
+        }
+    
+        [Fact]
+        public void ZoomAndScaleRedrawThePlan()
+        {
+            DataStore store = Start(Lots).store;
+            Bitmap first = store.planimage1;
+            Click("План 1 +");
+            Assert.Equal(5000, store.maker1.scale);
+            Assert.NotSame(first, store.planimage1);
+
+            Bitmap zoomed = store.planimage1;
+            store.Scale1 = "20000";
+            Assert.Equal("20000", store.Scale1);
+            Assert.NotSame(zoomed, store.planimage1);
+            store.Scale1 = "крупно";
+            Assert.Equal("20000", store.Scale1);
+        }
+
+        [Fact]
+        public void PointNumbersGoOnAfterATinyObject()
+        {
+            string big = Square("B", "75:32:040512:1", 0, 0, 100), tiny = Square("T", "75:32:040512:2", 20, 20, 1);
+            Bitmap tinyFirst = Start(tiny + big).store.planimage2;
+            Bitmap bigFirst = Start(big + tiny).store.planimage2;
+
+            Assert.Equal(Pixels(bigFirst), Pixels(tinyFirst));
+        }
+
+        [Fact]
+        public void ContoursGroupByAddressWhenTwoObjectsShareANumber()
+        {
+            DataStore store = Start(Square("A", "75:32:040512:ЗУ1(1)", 0, 0, 10, "ул. Ленина, 1")
+                + Square("B", "75:32:040512:ЗУ1(1)", 20, 0, 10, "ул. Ленина, 2")
+                + Square("C", "75:32:040512:ЗУ1(2)", 40, 0, 10, "ул. Ленина, 1")).store;
+
+            Assert.Equal(new[] { "A,C", "B" }, store.lots.Select(l => string.Join(",", l.contours.Select(c => c.Id))));
+        }
+
+        [Fact]
+        public void ABlockWithAnEmptyNumberIsReported()
+        {
+            DataStore store = Start(Lots, ":KvartalField=Код").store;
+
+            Assert.Equal("", store.Kvartal);
+            Assert.Equal(new[] { "Объект квартал найден! Но его номер пуст :(. Возможно неправильно выбрано поле" }, messages);
+        }
+
+        [Fact]
+        public void TheZoneIsNotTakenWithAutoZoneOff()
+        {
+            DataStore store = Start(Lots, ":AutoTZUsing=False").store;
+
+            Assert.All(store.lots, l => Assert.Equal("", l.TZName));
         }
     }
 }

@@ -10,13 +10,13 @@ namespace SchemaMaker.Tests
     public class WordTests : Host
     {
         static readonly string[] Keys = { "KadNum", "Plan1", "Scale1", "Area", "Coords", "Plan2", "Scale2", "Kpt", "LotCat", "Util", "Fragments" };
-        static readonly string MultiLot = Square("P2", "75:32:040512:ЗУ1(1)", 200, 100, 40) + Square("P3", "75:32:040512:ЗУ1(2)", 200, 200, 30);
+        internal static readonly string MultiLot = Square("P2", "75:32:040512:ЗУ1(1)", 200, 100, 40) + Square("P3", "75:32:040512:ЗУ1(2)", 200, 200, 30);
 
         /// <summary>
         /// A template with a paragraph for each key holding a bookmark of the key's name, and its
         /// bookmark setup beside it.
         /// </summary>
-        internal string Template()
+        internal static string Template(string dir)
         {
             string path = Path.Combine(dir, "plan.docx");
             using (WordprocessingDocument doc = WordprocessingDocument.Create(path, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
@@ -36,9 +36,9 @@ namespace SchemaMaker.Tests
         public void MakeDocumentFillsTheTemplatesBookmarks()
         {
             DataStore store = Start(MultiLot).store;
-            store.TemplateName = Template();
+            store.TemplateName = Template(dir);
             string output = Choose("out.docx");
-            store.MakeDocument();
+            Click("Документ Word");
 
             Assert.Empty(messages);
             using (WordprocessingDocument doc = WordprocessingDocument.Open(output, false))
@@ -70,7 +70,7 @@ namespace SchemaMaker.Tests
         public void CoordinatesOfTwoLotsStopAtTheLock()
         {
             DataStore store = Start(MultiLot + Square("P1", "75:32:040512:101", 100, 100, 50)).store;
-            store.TemplateName = Template();
+            store.TemplateName = Template(dir);
             string output = Choose("out.docx");
             store.MakeDocument();
 

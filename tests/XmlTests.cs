@@ -25,7 +25,8 @@ namespace SchemaMaker.Tests
         [Fact]
         public void MakeXMLZipsTheValidSchemeWithTheScan()
         {
-            StartWithScan(Lots).MakeXML();
+            StartWithScan(Lots);
+            Click("XML");
 
             string zipName = Directory.GetFiles(dir, "SchemaParcels_*.zip").Single();
             string name = Path.GetFileNameWithoutExtension(zipName);
