@@ -1,4 +1,5 @@
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using Xunit;
 
@@ -32,6 +33,11 @@ namespace SchemaMaker.Tests
             Assert.True(DarkPixels(store.planimage2) > DarkPixels(store.planimage1));
             Assert.True(Window.Visible);
             Assert.Contains("демо", Window.Text);
+
+            string[] plans = MainClass.tempfiles.ToArray();
+            Window.Close();
+            Assert.All(plans, f => Assert.False(File.Exists(f)));
+            Assert.Empty(MainClass.tempfiles);
         }
     
         [Fact]
