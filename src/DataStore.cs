@@ -206,7 +206,7 @@ namespace SchemaMaker
                 return;
             try
             {
-                Kvartal=kvartal.FormatText(KvartalNumberField);
+                Kvartal=sformat(kvartal.FormatText(KvartalNumberField));
             }
             catch (System.Exception ex)
             {
@@ -377,10 +377,10 @@ namespace SchemaMaker
 
             // The document fields are overwritten by every lot, so the last selected object's
             // values are the ones kept.
-            DocName = mobj.FormatText(DocNameField);
-            DocNumber = mobj.FormatText(DocNumberField);
-            DocDate = mobj.FormatText(DocDateField);
-            DocOrgan = mobj.FormatText(DocOrgField);
+            DocName = sformat(mobj.FormatText(DocNameField));
+            DocNumber = sformat(mobj.FormatText(DocNumberField));
+            DocDate = sformat(mobj.FormatText(DocDateField));
+            DocOrgan = sformat(mobj.FormatText(DocOrgField));
 
         }
 

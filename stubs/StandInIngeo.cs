@@ -184,10 +184,13 @@ namespace IngeoStandIn
 
         public string ID { get; }
 
+        /// <summary>
+        /// Null for a field the object doesn't have, as the host gives no text for it.
+        /// </summary>
         public string FormatText(string text)
         {
             string value;
-            return text != null && attributes.TryGetValue(text, out value) ? value : "";
+            return text != null && attributes.TryGetValue(text, out value) ? value : null;
         }
 
         public double Square => contour.parts.Sum(p => Math.Abs(p.SignedArea()));
