@@ -395,6 +395,7 @@ namespace SchemaMaker
 
         void LoadParams()
         {
+            RegistryKey parkey = null;
             try
             {
                 IIngeoUserProfile profile = MainClass.app.UserProfile;
@@ -435,7 +436,7 @@ namespace SchemaMaker
 
                 // CreateSubKey opens the key, or creates it when it is missing, so GetValue always
                 // has a key to read from.
-                RegistryKey parkey = Microsoft.Win32.Registry.CurrentUser .CreateSubKey(regkey2);
+                parkey = Microsoft.Win32.Registry.CurrentUser .CreateSubKey(regkey2);
                 Width1 =parkey. GetValue("W1", "15") as string;
                 Width2 =parkey. GetValue("W2", "15") as string;
                 Height1 =parkey. GetValue("H1", "15") as string;
@@ -480,6 +481,10 @@ namespace SchemaMaker
             {
                 System.Windows.Forms.MessageBox.Show("LoadParams error!"+ex.ToString());
             }
+            finally
+            {
+                if (parkey != null) parkey.Close();
+            }
 
         }
         /// <summary>
@@ -488,6 +493,7 @@ namespace SchemaMaker
         /// </summary>
         public void SaveParams()
         {
+            RegistryKey parkey = null;
             try
             {
                 IIngeoUserProfile profile = MainClass.app.UserProfile;
@@ -516,7 +522,7 @@ namespace SchemaMaker
                 profile.Put(TIngeoUserProfileScope.iuUserRegistry, "", store_prefix + "AutoTZNumberField", AutoTZNumberField);
                 profile.Put(TIngeoUserProfileScope.iuUserRegistry, "", store_prefix + "CoordSystem", CoordSystem);
 
-                RegistryKey parkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(regkey2);
+                parkey = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(regkey2);
                 
                 parkey.SetValue("W1", Width1);
                 parkey.SetValue("W2", Width2);
@@ -551,6 +557,10 @@ namespace SchemaMaker
             catch (System.Exception ex)
             {
                 System.Windows.Forms.MessageBox.Show("Ошибка сохранения параметров!" + ex.Message);
+            }
+            finally
+            {
+                if (parkey != null) parkey.Close();
             }
         }
 
@@ -766,10 +776,10 @@ namespace SchemaMaker
         public System.Drawing.Bitmap planimage2 { get { return maker2.bmp; } }
 
         /// <summary>
-        /// The getter shows the scale with no decimals. Text that does not parse is ignored. A
-        /// valid value redraws the plan at once.
+        /// The getter shows the scale with no decimals. Text that does not parse, zero and negative
+        /// values are ignored. A valid value redraws the plan at once.
         /// </summary>
-        public string Scale1 { get { return maker1.scale.ToString("F0"); } set { double d = 0; if (Double.TryParse(value, out d)) { maker1.scale = d; maker1.Draw(); } } }
-        public string Scale2 { get { return maker2.scale.ToString("F0"); } set { double d = 0; if (Double.TryParse(value, out d)) { maker2.scale = d; maker2.Draw(); } } }
+        public string Scale1 { get { return maker1.scale.ToString("F0"); } set { double d = 0; if (Double.TryParse(value, out d) && d > 0) { maker1.scale = d; maker1.Draw(); } } }
+        public string Scale2 { get { return maker2.scale.ToString("F0"); } set { double d = 0; if (Double.TryParse(value, out d) && d > 0) { maker2.scale = d; maker2.Draw(); } } }
     }
 }

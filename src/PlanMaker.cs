@@ -50,10 +50,9 @@ namespace SchemaMaker
 
         private void CalcBounds()
         {
-            // Resets the view before measuring; with no lots the center stays at its previous
-            // value and scale is 1.
+            // Resets the view before measuring; with no lots the center is 0,0 and scale is 1.
             centerx = 0f;
-            centerx = 0f;
+            centery = 0f;
             scale = 1;
             if (lots.Count == 0) return;
             double x1, x2, y1, y2;
@@ -139,9 +138,11 @@ namespace SchemaMaker
             DrawKvartalTZ(image);
             DrawRazbivka(image);
 
-            // GetTempFileName creates an empty file; appending .bmp gives a second name, and only
-            // that one is recorded for later cleanup.
-            string file=System.IO.Path.GetTempFileName()+".bmp";
+            // GetTempFileName creates an empty file; appending .bmp gives a second name, and both
+            // are recorded for later cleanup.
+            string file=System.IO.Path.GetTempFileName();
+            MainClass.tempfiles.Add(file);
+            file+=".bmp";
             image.SaveToFile(file);
             MainClass.tempfiles.Add(file);
             // The previous bitmap is disposed before the new one is loaded, so callers must not
@@ -163,11 +164,11 @@ namespace SchemaMaker
             if (fragmentnumber == "")
                 return;
             //Draw Text
-            var g = Graphics.FromImage(bmp);
-            g.DrawString("Фрагмент "+fragmentnumber,
-                new Font("Arial", 16,
-                FontStyle.Bold), new SolidBrush(Color.Blue),
-                new Point(0,0));
+            using (var g = Graphics.FromImage(bmp))
+            using (var font = new Font("Arial", 16, FontStyle.Bold))
+            using (var brush = new SolidBrush(Color.Blue))
+                g.DrawString("Фрагмент "+fragmentnumber, font, brush,
+                    new Point(0,0));
         }
 
         private void DrawRazbivka(IInImage image)
@@ -248,8 +249,10 @@ namespace SchemaMaker
             //Draw Text
             var g = Graphics.FromHdc(new IntPtr(image.Surface.DC));
             // Block number and the zone number of the first lot only; lots must not be empty here.
-            g.DrawString(store.Kvartal+"\n\r"+lots[0].TZNumber, new Font("Arial", 10),
-                new SolidBrush(Color.Black), 0, 0);            
+            using (var font = new Font("Arial", 10))
+            using (var brush = new SolidBrush(Color.Black))
+                g.DrawString(store.Kvartal+"\n\r"+lots[0].TZNumber, font,
+                    brush, 0, 0);
             g.Dispose();
         }
 
@@ -304,8 +307,9 @@ namespace SchemaMaker
                 y0 = (mop.Y1 + mop.Y2) / 2;
                 image.Surface.PointWorldToDevice(x0, y0, out xd, out yd);
                 var h2=image.Surface.SizePaperToDevice(mind);
-                g.FillRectangle(new SolidBrush(Color.Red),
-                    xd - h2 / 2, yd - h2 / 2, h2, h2);
+                using (var brush = new SolidBrush(Color.Red))
+                    g.FillRectangle(brush,
+                        xd - h2 / 2, yd - h2 / 2, h2, h2);
                 g.Dispose();
                 // Vertex numbers and small-object captions are only drawn when no page grid is
                 // shown; in grid mode only outlines and cadastral numbers appear.
@@ -421,7 +425,10 @@ namespace SchemaMaker
         private void GetMapImage(IInImage image)
         {
             //получение фото из Карты 
-            var tmpfile=System.IO.Path.GetTempFileName()+".bmp";
+            var tmpfile=System.IO.Path.GetTempFileName();
+            MainClass.tempfiles.Add(tmpfile);
+            tmpfile+=".bmp";
+            MainClass.tempfiles.Add(tmpfile);
             app.ActiveProjectView.MakeImageFile(
                     res, res, image.Width, image.Height,
                     centerx, centery, 1 / scale, 90D, true, 16777215, tmpfile);
@@ -454,9 +461,8 @@ namespace SchemaMaker
         internal void UpdateScale(string sscale)
         {
             int n = 0;
-            // Non-numeric input is ignored and the plan is not redrawn. Zero or negative values
-            // are accepted as they stand.
-            if (int.TryParse(sscale, out n))
+            // Non-numeric input, zero and negative values are ignored and the plan is not redrawn.
+            if (int.TryParse(sscale, out n) && n > 0)
             {
                 scale = n;
                 Draw();

@@ -50,7 +50,7 @@ namespace SchemaMaker
 				FillForming();
 				CheckXML();
 				MakePackage();	
-				MessageBox.Show("Успешно сформирован файл !" + gfname);
+				if (gfname != null) MessageBox.Show("Успешно сформирован файл !" + gfname);
 			} catch (Exception e) {
 				MessageBox.Show("MakeXML Error!" + e.ToString());
 			}
@@ -78,19 +78,20 @@ namespace SchemaMaker
 			errs.Length = 0;
 			string schemaName = MainClass.GetAppPath() + "\\XSD\\SchemaParcels.xsd";
 			XmlSchemaSet schema = new XmlSchemaSet();
-			schema.Add("", XmlReader.Create(schemaName));
+			using (XmlReader reader = XmlReader.Create(schemaName))
+				schema.Add("", reader);
 			doc.Validate(schema, eventHandler);
 			if (errs.Length > 0) {
-				ValidateErrs v = new ValidateErrs();
-				v.tbErrs.Text = errs.ToString();
-				v.ShowDialog();
+				using (ValidateErrs v = new ValidateErrs()) {
+					v.tbErrs.Text = errs.ToString();
+					v.ShowDialog();
+				}
 			}
 		}
 		
 		private void MakePackage()
 		{
 			string nfname = "SchemaParcels_" + guid;
-			gfname = nfname;
 			ZipFile zip = new ZipFile();
 			MemoryStream str = new MemoryStream();
 			XmlWriterSettings setting = new XmlWriterSettings();
@@ -107,16 +108,21 @@ namespace SchemaMaker
 			FileStream fs = new FileStream(store.PDFName,FileMode.Open,FileAccess.Read,FileShare.Read);
 			zip.AddEntry("shm.pdf", fs);
 			SaveFileDialog sd = new SaveFileDialog();
-			sd.FileName = nfname + ".zip";
-			sd.Filter = "ZIP файлы|*.zip";
-			if (sd.ShowDialog() == DialogResult.OK) {
-				// Only the chosen folder is used. The file is always named after the package guid.
-				string fn = Path.GetDirectoryName(sd.FileName) + "\\" + nfname + ".zip";
-				zip.Save(fn);
+			try {
+				sd.FileName = nfname + ".zip";
+				sd.Filter = "ZIP файлы|*.zip";
+				if (sd.ShowDialog() == DialogResult.OK) {
+					// Only the chosen folder is used. The file is always named after the package guid.
+					string fn = Path.GetDirectoryName(sd.FileName) + "\\" + nfname + ".zip";
+					zip.Save(fn);
+					// Named only once saved, so a cancelled dialog shows no success message.
+					gfname = nfname;
+				}
+			} finally {
+				sd.Dispose();
+				zip.Dispose();
+				fs.Close();
 			}
-			sd.Dispose();
-			zip.Dispose();
-			fs.Close();
 		}
 
 		private void FillParcelSchema()
