@@ -102,8 +102,8 @@ namespace SchemaMaker
 
                         for (int v = 0; v < part.VertexCount; v++)
                         {
-                            double x_, y_, qaq_;
-                            part.GetVertex(v, out x_, out y_, out qaq_);
+                            double x_, y_, convexity_;
+                            part.GetVertex(v, out x_, out y_, out convexity_);
                             pn.Add((pnum++).ToString());
                             x.Add(x_.ToString(fprec));
                             y.Add(y_.ToString(fprec));
@@ -112,8 +112,8 @@ namespace SchemaMaker
                         // so each ring is listed as closed.
                         if (part.Closed)
                         {
-                            double x_, y_, qaq_;
-                            part.GetVertex(0, out x_, out y_,out qaq_);
+                            double x_, y_, convexity_;
+                            part.GetVertex(0, out x_, out y_,out convexity_);
                             pn.Add(first_point.ToString());
                             x.Add(x_.ToString(fprec));
                             y.Add(y_.ToString(fprec));

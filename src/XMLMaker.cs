@@ -63,7 +63,7 @@ namespace SchemaMaker
 			el.SetAttributeValue("FormingMethod",(store.FormMethod + 1).ToString());
 		}
 
-		internal void eventHandler(object sender,ValidationEventArgs e)
+		internal void ValidationHandler(object sender,ValidationEventArgs e)
 		{
 			errs.AppendLine(e.Message);
 		}
@@ -80,7 +80,7 @@ namespace SchemaMaker
 			XmlSchemaSet schema = new XmlSchemaSet();
 			using (XmlReader reader = XmlReader.Create(schemaName))
 				schema.Add("", reader);
-			doc.Validate(schema, eventHandler);
+			doc.Validate(schema, ValidationHandler);
 			if (errs.Length > 0) {
 				using (ValidateErrs v = new ValidateErrs()) {
 					v.tbErrs.Text = errs.ToString();
@@ -228,8 +228,8 @@ namespace SchemaMaker
 						positions -= 4;
 						if ((positions > 0) & Locked) throw new DivideByZeroException();
 						for (int j = 0; j < cp.VertexCount; j++) {
-							double x,y,s2;
-							cp.GetVertex(j,out x,out y,out s2);
+							double x,y,convexity;
+							cp.GetVertex(j,out x,out y,out convexity);
 							spelement.Add(new XElement("Spelement_Unit",new XElement("NewOrdinate",
 							                                                         new XAttribute("X",x.ToString("F2",CultureInfo.InvariantCulture)),
 							                                                         new XAttribute("Y",y.ToString("F2",CultureInfo.InvariantCulture)),
@@ -240,8 +240,8 @@ namespace SchemaMaker
 						// Each ring is closed by repeating its first vertex with that vertex's
 						// original number. For example, a 4-vertex ring numbered 1..4 gets a fifth
 						// unit numbered 1.
-						double x1,y1,s2a;
-						cp.GetVertex(0,out x1,out y1,out s2a);
+						double x1,y1,convexity1;
+						cp.GetVertex(0,out x1,out y1,out convexity1);
 						spelement.Add(new XElement("Spelement_Unit",new XElement("NewOrdinate",
 						                                                         new XAttribute("X",x1.ToString("F2",CultureInfo.InvariantCulture)),
 						                                                         new XAttribute("Y",y1.ToString("F2",CultureInfo.InvariantCulture)),
