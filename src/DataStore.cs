@@ -111,7 +111,7 @@ namespace SchemaMaker
         internal AutoRazbivka razbivka;
         string store_prefix="AZ_SM_";
         /// <summary>
-        /// Not read in the code shown. Settings are loaded and saved through regkey2 below.
+        /// Not read. Settings are loaded and saved through regkey2 below.
         /// </summary>
         string regkey = @"HKEY_CURRENT_USER\Software\Velrevan\Shemamaker2\";
         string regkey2 = @"Software\Velrevan\Shemamaker2\";

@@ -129,7 +129,7 @@ namespace SchemaMaker
             xMatrix.XAngle = 0.5 * Math.PI;
             xMatrix.YMirror = true;
             image.Surface.Navigator.Navigate(centerx, centery, 1D / scale);
-            var XX=image.get_Data(TInImageDataType.icInPictureData); 
+            image.get_Data(TInImageDataType.icInPictureData);
 
             // Order matters: the map bitmap is loaded first and replaces the surface, then
             // outlines, captions and the grid are painted over it.
